@@ -33,12 +33,11 @@ namespace Charting
         static readonly Pen AxisPen = new Pen(Color.Black);
 
         /// <summary>
-        /// These margins are static. An axis name set on one Chart shifts the margins of every
-        /// Chart instance.
+        /// Each Chart keeps its own margins, widened by its axis names and a pinned legend.
         /// </summary>
-        static float top = 5f;
-        static float right = RIGHT;
-        static float bottom = BOTTOM;
+        float top = 5f;
+        float right = RIGHT;
+        float bottom = BOTTOM;
 
         private float MID; // The vertical position of the X axis
 
@@ -249,9 +248,10 @@ namespace Charting
 
             this.min = double.PositiveInfinity;
             this.max = double.NegativeInfinity;
+            this.maxCount = -int.MaxValue - 1;
             foreach (Series serie in series)
             {
-                // maxCount only grows here, and the X spacing follows the longest series.
+                // The X spacing follows the longest series of this call.
                 if (serie.Count > maxCount)
                     this.maxCount = serie.Count;
                 this.points[i++] = new PointExt[serie.Count];
