@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Charting;
 using Xunit;
 
 namespace Charting.Tests
