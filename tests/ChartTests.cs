@@ -139,7 +139,7 @@ namespace Charting.Tests
             PointF after = Get<PointExt[][]>(chart, "points")[0][3].point;
             Bitmap image = (Bitmap)chart.Image;
             float mid = Get<float>(chart, "MID"), dpiX = Get<float>(chart, "dpiX");
-            float width = Graphics.FromImage(image).MeasureString("Time", AxisFont).Width;
+            float width = Get<PictureBox>(chart, "pb").CreateGraphics().MeasureString("Time", AxisFont).Width;
 
             Assert.Equal(before.X - width, after.X, 3);
             Assert.True(after.Y > before.Y);
