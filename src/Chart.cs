@@ -66,6 +66,7 @@ namespace Charting
                 this._XAxisName = value;
                 Graphics gr = pb.CreateGraphics();
                 this.XOffset = gr.MeasureString(value, this.AxisFont);
+                gr.Dispose();
                 // Widens the right margin by the label's width so the X axis name fits past the
                 // arrow.
                 right = RIGHT + this.XOffset.Width;
@@ -87,6 +88,7 @@ namespace Charting
                 this._YAxisName = value;
                 Graphics gr = pb.CreateGraphics();
                 this.YOffset = gr.MeasureString(value, this.AxisFont);
+                gr.Dispose();
                 // The top margin grows by the height of the Y axis name, which is drawn above the
                 // axis.
                 top = 5 + this.YOffset.Height;
@@ -216,6 +218,7 @@ namespace Charting
                 if (this.BorderStyle != BorderStyle.None)
                     gr.DrawRectangle(Pens.Black, 0, 0, pb.Width - 1, pb.Height - 1);
 
+                gr.Dispose();
                 return image;
             }
         }
@@ -413,6 +416,7 @@ namespace Charting
                 gr.DrawLine(p, LEFT - 2, MID - i * spaceX, LEFT + 2, MID - i * spaceX);
                 gr.DrawString(s, AxisFont, Brushes.Black, LEFT - sizef.Width - 2, MID - i * spaceX - sizef.Height / 2);
             }
+            p.Dispose();
         }
 
         private void DrawLegend(Graphics gr)
@@ -464,19 +468,22 @@ namespace Charting
             pbLegend.Left -= (int)(width - pbLegend.Width);
             pbLegend.Width = (int)width;
             pbLegend.Image = new Bitmap(pbLegend.Width, pbLegend.Height);
+            gr.Dispose();
             gr = Graphics.FromImage(pbLegend.Image);
             h = padding - 2;
             blockH = 5;
             gr.SmoothingMode = SmoothingMode.HighQuality;
             foreach (Series serie in series)
             {
-                gr.DrawLine(new Pen(serie.color, 2), blockH + 2, h + 2, blockH + height - padding - 2, h + height - padding - 2);
+                using (Pen pen = new Pen(serie.color, 2))
+                    gr.DrawLine(pen, blockH + 2, h + 2, blockH + height - padding - 2, h + height - padding - 2);
                 gr.DrawString(serie.Name, LegendFont, Brushes.Black, blockH + height, h);
                 if (this._LegendStyle == LegendStyles.Vertical)
                     h += height; //otherwise it is horizontal and we have to advance to the right
                 else
                     blockH += width2;
             }
+            gr.Dispose();
 
             if (_LegendFixedToBottom)
             {
@@ -533,6 +540,7 @@ namespace Charting
                 gr.DrawString(s, AxisFont, Brushes.Black, LEFT - sizef.Width - 2, posy - sizef.Height / 2);
                 value += YStep;
             }
+            p.Dispose();
         }
 
         private void DrawPoints(Graphics gr)
