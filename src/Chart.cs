@@ -210,9 +210,11 @@ namespace Charting
                 Graphics gr = System.Drawing.Graphics.FromImage(image);
                 gr.Clear(this.BackColor);
                 // A fresh bitmap's clip bounds cover the whole image, so the chart is painted
-                // full-size into it. The legend is then copied in at its on-screen location.
+                // full-size into it. The legend, once SetSeries has drawn it, is then copied in at
+                // its on-screen location.
                 pb_Paint(null, new PaintEventArgs(gr, new Rectangle((int)gr.ClipBounds.Left, (int)gr.ClipBounds.Top, (int)gr.ClipBounds.Width, (int)gr.ClipBounds.Height)));
-                gr.DrawImage(pbLegend.Image, pbLegend.Location);
+                if (pbLegend.Image != null)
+                    gr.DrawImage(pbLegend.Image, pbLegend.Location);
                 gr.DrawRectangle(Pens.Black, pbLegend.Left - 1, pbLegend.Top - 1, pbLegend.Width + 1, pbLegend.Height + 1);
 
                 if (this.BorderStyle != BorderStyle.None)

@@ -263,6 +263,7 @@ namespace Charting.Tests
         public void ImageHoldsThePlotTheLegendAtItsPlaceAndTheBorder()
         {
             Chart chart = new Chart();
+            Assert.Equal(new Size(366, 207), chart.Image.Size);
             chart.SetSeries(new Series("a", Color.Red, 1, 2, 3));
             PictureBox pb = Get<PictureBox>(chart, "pb"), legend = Get<PictureBox>(chart, "pbLegend");
             Bitmap plain = (Bitmap)chart.Image;
