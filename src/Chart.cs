@@ -143,10 +143,10 @@ namespace Charting
                 if (_LegendStyle != value)
                 {
                     _LegendStyle = value;
-                    if ((series != null))
+                    if (series != null)
                     {
                         pbLegend.Image = null;
-                        System.GC.Collect();
+                        GC.Collect();
                         DrawLegend(pbLegend.CreateGraphics());
                     }
                 }
@@ -172,7 +172,7 @@ namespace Charting
                     if (series != null)
                     {
                         pbLegend.Image = null;
-                        System.GC.Collect();
+                        GC.Collect();
                         DrawLegend(pbLegend.CreateGraphics());
                         // Runs after DrawLegend because DrawLegend sets the bottom margin that
                         // CalcPoints reads.
@@ -207,7 +207,7 @@ namespace Charting
             get
             {
                 Image image = new Bitmap(pb.Width, pb.Height);
-                Graphics gr = System.Drawing.Graphics.FromImage(image);
+                Graphics gr = Graphics.FromImage(image);
                 gr.Clear(this.BackColor);
                 // A fresh bitmap's clip bounds cover the whole image, so the chart is painted
                 // full-size into it. The legend, once SetSeries has drawn it, is then copied in at
@@ -260,14 +260,12 @@ namespace Charting
                 if (serie.Count > maxCount)
                     this.maxCount = serie.Count;
                 this.points[i++] = new PointExt[serie.Count];
-                double temp;
                 foreach (double value in serie.data)
                 {
-                    temp = value;
-                    if (temp < min)
-                        min = temp;
-                    if (temp > max)
-                        max = temp;
+                    if (value < min)
+                        min = value;
+                    if (value > max)
+                        max = value;
                 }
             }
 
@@ -277,7 +275,7 @@ namespace Charting
             // After the two lines above, zero always lies in [min, max]. Equal limits therefore
             // mean all data are zero or there is none. The range is then widened to -1..1, which
             // keeps max - min nonzero for dpiY.
-            if (min == max) { double old = max; this.max = (old + 1); this.min = (old - 1); }
+            if (min == max) { this.max = max + 1; this.min = min - 1; }
 
             int exp = 1; // We get the exponent for the limits
             // Rounds max up to the first NiceNumbers entry times a power of ten that reaches it.
@@ -320,31 +318,28 @@ namespace Charting
 
         private void CalcPoints()
         {
-            int i = 0;
+            int i = -1;
             // Pixels per sample along X, with BOTTOM taken off as extra right-hand spacing.
             // Example: width 366, no axis names and 5 samples give (366 - 40 - 10 - 20) / 4 = 74.
             this.dpiX = (pb.Width - LEFT - right - BOTTOM) / (maxCount - 1);
             this.dpiY = (float)((pb.Height - top - bottom - BOTTOM) / (max - min));
 
-            i = -1;
             // MID is the pixel row of value 0. A point's y is MID - value * dpiY, so max lands at
             // top + BOTTOM and min at pb.Height - bottom.
             MID = (float)(top + BOTTOM + this.dpiY * max);
             int n;
-            double value;
             foreach (Series serie in series)
             {
                 n = 0;
                 i++;
-                foreach (double measure in serie.data)
+                foreach (double value in serie.data)
                 {
-                    value = measure;
                     // A NaN sample becomes a null point, which DrawPoints and the tooltip skip,
                     // leaving a gap. n still advances, so later samples keep their X position.
                     if (double.IsNaN(value))
                         this.points[i][n++] = null;
                     else
-                        this.points[i][n] = new PointExt((float)(LEFT + this.dpiX * n++), (float)(MID - (value * this.dpiY)), value);
+                        this.points[i][n] = new PointExt(LEFT + this.dpiX * n++, (float)(MID - value * this.dpiY), value);
                 }
             }
         }
@@ -557,7 +552,7 @@ namespace Charting
                     // Segments are drawn only between two consecutive present points.
                     if ((points[i][n - 1] == null) || (points[i][n] == null))
                         continue;
-                    gr.DrawLine(LinePen, points[i][n - 1].X, (points[i][n - 1]).Y, (points[i][n]).X, (points[i][n]).Y);
+                    gr.DrawLine(LinePen, points[i][n - 1].X, points[i][n - 1].Y, points[i][n].X, points[i][n].Y);
                 }
             }
         }
@@ -591,7 +586,7 @@ namespace Charting
                 bottom = BOTTOM + (pb.Height - pbLegend.Top);
             }
             if (points == null)
-                MID = (pb.Height + top - (bottom)) / 2;
+                MID = (pb.Height + top - bottom) / 2;
             else
                 CalcPoints();
             pb.Refresh();
@@ -616,7 +611,7 @@ namespace Charting
                 count = pointsRow.Length;
                 n++;
                 for (i = 0; i < count; i++)
-                    if ((pointsRow[i] != null) && InCircle(e.Location, (pointsRow[i]).point, 2.25f))
+                    if ((pointsRow[i] != null) && InCircle(e.Location, pointsRow[i].point, 2.25f))
                     {
                         pb.Cursor = Cursors.Hand;
                         ttInfo.ToolTipTitle = this.XAxisName + " " + (i + _XAxisStart).ToString();
