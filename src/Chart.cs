@@ -14,7 +14,7 @@ namespace Charting
         /// </summary>
         double min = double.PositiveInfinity;
         double max = double.NegativeInfinity;
-        int maxCount = -int.MaxValue - 1;
+        int maxCount = int.MinValue;
         SizeF XOffset = new SizeF(0.0f, 0.0f);
         SizeF YOffset = new SizeF(0.0f, 0.0f);
         Font AxisFont = new Font("Arial", 8.0f);
@@ -35,7 +35,7 @@ namespace Charting
         /// <summary>
         /// Each Chart keeps its own margins, widened by its axis names and a pinned legend.
         /// </summary>
-        float top = 5f;
+        float top = TOP;
         float right = RIGHT;
         float bottom = BOTTOM;
 
@@ -91,7 +91,7 @@ namespace Charting
                 gr.Dispose();
                 // The top margin grows by the height of the Y axis name, which is drawn above the
                 // axis.
-                top = 5 + this.YOffset.Height;
+                top = TOP + this.YOffset.Height;
                 if (series != null)
                     CalcPoints();
                 pb.Refresh();
@@ -253,7 +253,7 @@ namespace Charting
 
             this.min = double.PositiveInfinity;
             this.max = double.NegativeInfinity;
-            this.maxCount = -int.MaxValue - 1;
+            this.maxCount = int.MinValue;
             foreach (Series serie in series)
             {
                 // The X spacing follows the longest series of this call.
@@ -390,7 +390,7 @@ namespace Charting
             gr.DrawLine(AxisPen, LEFT, MID, width - right, MID);
             gr.DrawLine(AxisPen, LEFT, height - bottom, LEFT, top);
             gr.DrawString(_XAxisName, AxisFont, Brushes.Black, width - right + 2, MID - (XOffset.Height / 2));
-            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YOffset.Width / 2), 5);
+            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YOffset.Width / 2), TOP);
 
             float spaceX = (width - LEFT - right) / 5;
             SizeF sizef;
@@ -520,7 +520,7 @@ namespace Charting
 
             gr.DrawLine(AxisPen, LEFT, height - bottom, LEFT, top);
             gr.DrawString(_XAxisName, AxisFont, Brushes.Black, width - right + 2, MID - (XOffset.Height / 2));
-            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YOffset.Width / 2), 5);
+            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YOffset.Width / 2), TOP);
 
             float value = (float)min;
             float posy;
