@@ -15,8 +15,8 @@ namespace Charting
         double min = double.PositiveInfinity;
         double max = double.NegativeInfinity;
         int maxCount = int.MinValue;
-        SizeF XOffset = new SizeF(0.0f, 0.0f);
-        SizeF YOffset = new SizeF(0.0f, 0.0f);
+        SizeF XAxisNameSize = new SizeF(0.0f, 0.0f);
+        SizeF YAxisNameSize = new SizeF(0.0f, 0.0f);
         Font AxisFont = new Font("Arial", 8.0f);
         Font LegendFont = new Font("Arial", 8.0f);
 
@@ -65,11 +65,11 @@ namespace Charting
             {
                 this._XAxisName = value;
                 Graphics gr = pb.CreateGraphics();
-                this.XOffset = gr.MeasureString(value, this.AxisFont);
+                this.XAxisNameSize = gr.MeasureString(value, this.AxisFont);
                 gr.Dispose();
                 // Widens the right margin by the label's width so the X axis name fits past the
                 // arrow.
-                right = RIGHT + this.XOffset.Width;
+                right = RIGHT + this.XAxisNameSize.Width;
                 if (series != null)
                     CalcPoints();
                 pb.Refresh();
@@ -87,11 +87,11 @@ namespace Charting
             {
                 this._YAxisName = value;
                 Graphics gr = pb.CreateGraphics();
-                this.YOffset = gr.MeasureString(value, this.AxisFont);
+                this.YAxisNameSize = gr.MeasureString(value, this.AxisFont);
                 gr.Dispose();
                 // The top margin grows by the height of the Y axis name, which is drawn above the
                 // axis.
-                top = TOP + this.YOffset.Height;
+                top = TOP + this.YAxisNameSize.Height;
                 if (series != null)
                     CalcPoints();
                 pb.Refresh();
@@ -389,8 +389,8 @@ namespace Charting
             float height = pb.Height;
             gr.DrawLine(AxisPen, LEFT, MID, width - right, MID);
             gr.DrawLine(AxisPen, LEFT, height - bottom, LEFT, top);
-            gr.DrawString(_XAxisName, AxisFont, Brushes.Black, width - right + 2, MID - (XOffset.Height / 2));
-            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YOffset.Width / 2), TOP);
+            gr.DrawString(_XAxisName, AxisFont, Brushes.Black, width - right + 2, MID - (XAxisNameSize.Height / 2));
+            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YAxisNameSize.Width / 2), TOP);
 
             float spaceX = (width - LEFT - right) / 5;
             SizeF sizef;
@@ -422,26 +422,26 @@ namespace Charting
             float h = 3;
             float padding = 5;
             float width = 0;
-            float height, width1, width2;
+            float height, entryWidth, columnWidth;
             SizeF size = gr.MeasureString("W", LegendFont);
             height = size.Height + padding;
-            width2 = 0;
+            columnWidth = 0;
             foreach (Series serie in series)
             {
                 // An entry is as wide as its name text, plus a colour sample as wide as a row is
                 // tall, plus the left inset. In the horizontal layout every entry gets the widest
                 // one's width.
-                width1 = gr.MeasureString(serie.Name, LegendFont).Width + blockH + height;
+                entryWidth = gr.MeasureString(serie.Name, LegendFont).Width + blockH + height;
                 if (this._LegendStyle == LegendStyles.Vertical)
                 {
-                    if (width1 > width)
-                        width = width1;
+                    if (entryWidth > width)
+                        width = entryWidth;
                     h += height;
                 }
                 else
                 {
-                    if (width1 > width)
-                        width = width1;
+                    if (entryWidth > width)
+                        width = entryWidth;
                     if (h == 3)
                         h += height;
                 }
@@ -458,7 +458,7 @@ namespace Charting
 
             if (_LegendStyle == LegendStyles.Horizontal)
             {
-                width2 = width;
+                columnWidth = width;
                 width *= series.Length;
             }
 
@@ -478,7 +478,7 @@ namespace Charting
                 if (this._LegendStyle == LegendStyles.Vertical)
                     h += height; //otherwise it is horizontal and we have to advance to the right
                 else
-                    blockH += width2;
+                    blockH += columnWidth;
             }
             gr.Dispose();
 
@@ -519,8 +519,8 @@ namespace Charting
             }
 
             gr.DrawLine(AxisPen, LEFT, height - bottom, LEFT, top);
-            gr.DrawString(_XAxisName, AxisFont, Brushes.Black, width - right + 2, MID - (XOffset.Height / 2));
-            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YOffset.Width / 2), TOP);
+            gr.DrawString(_XAxisName, AxisFont, Brushes.Black, width - right + 2, MID - (XAxisNameSize.Height / 2));
+            gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YAxisNameSize.Width / 2), TOP);
 
             float value = (float)min;
             float posy;
@@ -604,8 +604,8 @@ namespace Charting
             int i, count;
             int n = -1;
             string text = string.Empty;
-            List<string> l1 = new List<string>();
-            List<string> l2 = new List<string>();
+            List<string> names = new List<string>();
+            List<string> values = new List<string>();
             foreach (PointExt[] pointsRow in points)
             {
                 count = pointsRow.Length;
@@ -615,26 +615,26 @@ namespace Charting
                     {
                         pb.Cursor = Cursors.Hand;
                         ttInfo.ToolTipTitle = this.XAxisName + " " + (i + _XAxisStart).ToString();
-                        l1.Add(series[n].Name);
-                        l2.Add(Math.Round(pointsRow[i].value, _DecimalPlaces) + " " + this.YAxisName);
+                        names.Add(series[n].Name);
+                        values.Add(Math.Round(pointsRow[i].value, _DecimalPlaces) + " " + this.YAxisName);
                         break;
                     }
             }
 
-            if (l1.Count > 0)
+            if (names.Count > 0)
             {
-                int max = 0;
-                foreach (string s in l1)
-                    if (s.Length > max)
-                        max = s.Length;
+                int longest = 0;
+                foreach (string s in names)
+                    if (s.Length > longest)
+                        longest = s.Length;
 
                 // Series names are padded to the longest one, so the values line up when the
                 // tooltip font is fixed-width.
-                for (i = 0; i < l1.Count; i++)
+                for (i = 0; i < names.Count; i++)
                 {
                     if (text != string.Empty)
                         text += '\n';
-                    text += l1[i].PadRight(max, ' ') + " : " + l2[i];
+                    text += names[i].PadRight(longest, ' ') + " : " + values[i];
                 }
 
                 ttInfo.SetToolTip(pb, text);
@@ -664,14 +664,14 @@ namespace Charting
         {
             if ((e.Button == MouseButtons.Left) && (!_LegendFixedToBottom))
             {
-                Point temp = new Point(pbLegend.Left + e.Location.X, pbLegend.Top + e.Location.Y);
-                int x = temp.X - Offset.X;
-                int y = temp.Y - Offset.Y;
+                Point cursor = new Point(pbLegend.Left + e.Location.X, pbLegend.Top + e.Location.Y);
+                int x = cursor.X - Offset.X;
+                int y = cursor.Y - Offset.Y;
                 // A new position is taken only if the whole legend stays strictly inside pb.
                 // Otherwise the previous DragPoint is kept.
-                if ((temp != DragPoint) && (x > 0) && (x + pbLegend.Width < pb.Width) && (y > 0) && (y + pbLegend.Height < pb.Height))
+                if ((cursor != DragPoint) && (x > 0) && (x + pbLegend.Width < pb.Width) && (y > 0) && (y + pbLegend.Height < pb.Height))
                 {
-                    DragPoint = temp;
+                    DragPoint = cursor;
                     pb.Refresh();
                 }
             }
