@@ -392,7 +392,7 @@ namespace Charting
             gr.DrawString(_XAxisName, AxisFont, Brushes.Black, width - right + 2, MID - (XAxisNameSize.Height / 2));
             gr.DrawString(_YAxisName, AxisFont, Brushes.Black, LEFT - (YAxisNameSize.Width / 2), TOP);
 
-            float spaceX = (width - LEFT - right) / 5;
+            float space = (width - LEFT - right) / 5;
             SizeF sizef;
             string s;
             Pen p = new Pen(AxisPen.Color);
@@ -401,17 +401,17 @@ namespace Charting
             {
                 s = (i + _XAxisStart).ToString();
                 sizef = gr.MeasureString(s, AxisFont);
-                gr.DrawLine(p, LEFT + i * spaceX, MID - 2, LEFT + i * spaceX, MID + 2);
-                gr.DrawString(s, AxisFont, Brushes.Black, LEFT + i * spaceX - sizef.Width / 2, MID + 3);
+                gr.DrawLine(p, LEFT + i * space, MID - 2, LEFT + i * space, MID + 2);
+                gr.DrawString(s, AxisFont, Brushes.Black, LEFT + i * space - sizef.Width / 2, MID + 3);
             }
 
-            spaceX = (height - top - bottom) / 8;
+            space = (height - top - bottom) / 8;
             for (i = -4; i <= 3; i++)
             {
                 s = i.ToString();
                 sizef = gr.MeasureString(s, AxisFont);
-                gr.DrawLine(p, LEFT - 2, MID - i * spaceX, LEFT + 2, MID - i * spaceX);
-                gr.DrawString(s, AxisFont, Brushes.Black, LEFT - sizef.Width - 2, MID - i * spaceX - sizef.Height / 2);
+                gr.DrawLine(p, LEFT - 2, MID - i * space, LEFT + 2, MID - i * space);
+                gr.DrawString(s, AxisFont, Brushes.Black, LEFT - sizef.Width - 2, MID - i * space - sizef.Height / 2);
             }
             p.Dispose();
         }
