@@ -9,7 +9,7 @@ using Xunit;
 namespace Charting.Tests
 {
     /// <summary>
-    /// One test per job of the Chart control, then the rules they rest on. The chart's geometry is
+    /// One test per feature of the Chart control, then the rules they rest on. The chart's geometry is
     /// LEFT = 40, RIGHT = 10, BOTTOM = 20 and a top margin of 5, on a 366 x 207 plot area.
     /// </summary>
     public class ChartTests
