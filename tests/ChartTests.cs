@@ -9,8 +9,8 @@ using Xunit;
 namespace Charting.Tests
 {
     /// <summary>
-    /// One test per feature of the Chart control, then the rules they rest on. The chart's geometry is
-    /// LEFT = 40, RIGHT = 10, BOTTOM = 20 and a top margin of 5, on a 366 x 207 plot area.
+    /// One test per feature of the Chart control, then the rules they rest on. The chart's geometry
+    /// is LEFT = 40, RIGHT = 10, BOTTOM = 20 and a top margin of 5, on a 366 x 207 plot area.
     /// </summary>
     public class ChartTests
     {
